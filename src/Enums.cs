@@ -1,0 +1,18 @@
+namespace Questing
+{
+    /// <summary>
+    /// With SEQUENTIAL or ALL, a state change is pushed to children; with ANY it is not.
+    /// </summary>
+    public enum TaskType
+    {
+        SEQUENTIAL,
+        ALL,
+        ANY,
+    }
+
+    public enum VisibilityType
+    {
+        SEQUENTIAL,
+        CUSTOM
+    }
+}
