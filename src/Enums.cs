@@ -10,6 +10,12 @@ namespace Questing
         ANY,
     }
 
+    public enum TaskState
+    {
+        INCOMPLETE,
+        DONE
+    }
+
     public enum VisibilityType
     {
         SEQUENTIAL,

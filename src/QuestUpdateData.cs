@@ -1,0 +1,8 @@
+namespace Questing
+{
+    public class QuestUpdateData
+    {
+        public TaskBaseRuntime task;
+        public TaskState newTaskState;
+    }
+}
