@@ -59,14 +59,14 @@ namespace Questing
             TaskRuntime mainQuestRuntime = GetOrInitRuntimeTaskById(mainTaskId);
             if (mainQuestRuntime == null)
             {
-                Debug.LogWarning("Can't update non existing quest " + taskId);
+                Debug.LogWarning("Can't update non existing quest " + mainTaskId);
                 return;
             }
 
             // Revealing any task marks both the top-most task and the revealed task as started.
             mainQuestRuntime.GetTopMostTask().Started = true;
-            // The task is used without a null check, so an unknown task id throws here.
             TaskBaseRuntime taskRuntime = mainQuestRuntime.GetTaskFromChildren(taskId);
+            if (IsEmptyLog(taskRuntime)) return;
             taskRuntime.Secret = newSecret;
             taskRuntime.Started = true;
         }
