@@ -176,13 +176,13 @@ namespace Questing
         /// <summary>
         /// Can return null.
         /// </summary>
-        public bool? IsTasksTaskStateFromMainTask(string mainTask, string taskId, [CanBeNull] TaskState lState)
+        public bool? IsTasksTaskStateFromMainTask(string mainTask, string taskId, [CanBeNull] TaskState taskState)
         {
             // Null means the quest or task was not found; asking can create the quest from the
             // stock.
             TaskBaseRuntime task = GetOrInitRuntimeTaskById(mainTask)?.GetTaskFromChildren(taskId);
             if (task != null)
-                return task.State == lState;
+                return task.State == taskState;
             return null;
         }
 

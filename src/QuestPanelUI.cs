@@ -32,12 +32,11 @@ namespace Questing
         }
 
         /// <summary>
-        /// arg2 is the new state; the list is rebuilt on every open so it reflects changes made
-        /// while closed.
+        /// The list is rebuilt on every open so it reflects changes made while closed.
         /// </summary>
-        private void ViewStateChanged(ViewState? arg1, ViewState arg2)
+        private void ViewStateChanged(ViewState? oldState, ViewState newState)
         {
-            if (arg2 == ViewState.OPENED)
+            if (newState == ViewState.OPENED)
             {
                 RefreshQuestList();
 

@@ -51,11 +51,11 @@ namespace Questing
         private void DisplayAllTasks()
         {
             CleanInfo();
-            _taskRuntime.GetAllListVisible().ForEach(sb =>
+            _taskRuntime.GetAllListVisible().ForEach(subTask =>
             {
                 TaskUI UiLine = CreateTaskUI();
                 _tasks.Add(UiLine);
-                UiLine.Set(sb);
+                UiLine.Set(subTask);
             });
         }
 
