@@ -190,8 +190,7 @@ namespace Questing
         public TaskRuntime GetRuntimeTaskById(string id)
         {
             //Does not return the task if a child task has this id instead of the root task
-            bool isSuccessful = runtimeQuests.TryGetValue(id.ToUpperInvariant(), out TaskBaseRuntime task);
-            return isSuccessful ? (TaskRuntime)task : null;
+            return runtimeQuests.TryGetValue(id.ToUpperInvariant(), out TaskBaseRuntime task) ? (TaskRuntime)task : null;
         }
 
         [CanBeNull]
